@@ -1,0 +1,62 @@
+using UnityEngine;
+
+public class playerLook : MonoBehaviour {
+
+    public string mouseXInputName, mouseYInputName;
+    public float mouseSensitivity;
+    public float minXAxisAngle;
+    public float maxXAxisAngle;
+    private float xAxisClamp;
+
+    //corpo do personagem
+    public Transform playerBody;
+
+    private void Awake()
+    {
+        LockCursor();
+        xAxisClamp = 0;
+        
+    }
+
+    // Update is called once per frame
+    void Update () {
+        cameraRotation();
+	}
+
+    void LockCursor()
+    {
+        Cursor.lockState = CursorLockMode.Locked;
+        Cursor.visible = false;
+    }
+
+    void cameraRotation()
+    {
+
+        // Scaling by deltaTime keeps the turn rate independent of frame rate.
+        float mouseX = Input.GetAxis(mouseXInputName) * mouseSensitivity * Time.deltaTime;
+        float mouseY = Input.GetAxis(mouseYInputName) * mouseSensitivity * Time.deltaTime;
+
+        xAxisClamp += mouseY;
+
+        // While the pitch is at a limit, that frame's vertical turn is dropped.
+        if(xAxisClamp > maxXAxisAngle)
+        {
+
+            xAxisClamp = maxXAxisAngle;
+            mouseY = 0;
+
+        }
+        else if(xAxisClamp < minXAxisAngle)
+        {
+
+            xAxisClamp = minXAxisAngle;
+            mouseY = 0;
+        }
+
+        
+        // Pitch turns only the camera. Yaw turns the body, so movement follows the yaw.
+        transform.Rotate(Vector3.left * mouseY);
+        playerBody.Rotate(Vector3.up * mouseX);
+
+    }
+}
