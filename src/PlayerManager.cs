@@ -149,6 +149,7 @@ public class PlayerManager : NetworkBehaviour {
         {
             // The local player does not see their own body.
             playerBody.enabled = false;
+            gameObject.name = "localPlayer";
         }
         else if (!localPlayer)
         {
