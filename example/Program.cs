@@ -119,7 +119,7 @@ public class World {
         GUISystem hud = manager.clientGUI.AddComponent<GUISystem>();
         Child("targetLine", manager.clientGUI.transform, Vector3.zero).AddComponent<LineRenderer>();
         hud.playerHP = Text("playerHP", manager.clientGUI.transform);
-        hud.endPositionUILine = barrel;
+        hud.endPositionUILine = Child("endPositionUILine", manager.clientGUI.transform, new Vector3(0.3f, 1.3f, 1)).transform;
         hud.infoTarget = Child("infoTarget", manager.clientGUI.transform, Vector3.zero);
         hud.targetName = Text("targetName", hud.infoTarget.transform);
         hud.targetCurrentMaxHP = Text("targetCurrentMaxHP", hud.infoTarget.transform);

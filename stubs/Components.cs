@@ -34,7 +34,6 @@ namespace UnityEngine {
         public Vector3[] vertices
         {
             get { return (Vector3[])points.Clone(); }
-            set { points = (Vector3[])value.Clone(); }
         }
 
         public void SetVertices(List<Vector3> inVertices)
@@ -121,29 +120,26 @@ namespace UnityEngine {
         public bool isGrounded { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
 
-        public CollisionFlags Move(Vector3 motion)
+        public void Move(Vector3 motion)
         {
             Vector3 p = transform.position + motion;
             isGrounded = p.y <= 0;
             if (isGrounded) p.y = 0;
             collisionFlags = isGrounded ? CollisionFlags.Below : CollisionFlags.None;
             transform.position = p;
-            return collisionFlags;
         }
 
         // The horizontal speed for this frame, plus gravity that builds while it falls.
-        public bool SimpleMove(Vector3 speed)
+        public void SimpleMove(Vector3 speed)
         {
             fallSpeed -= 9.81f * Time.deltaTime;
             Move(new Vector3(speed.x, fallSpeed, speed.z) * Time.deltaTime);
             if (isGrounded) fallSpeed = 0;
-            return isGrounded;
         }
     }
 
     public struct RaycastHit {
         public Collider collider;
-        public Vector3 point;
         public float distance;
 
         public Transform transform { get { return collider.transform; } }
@@ -174,7 +170,7 @@ namespace UnityEngine {
                 }
                 if (enter >= 0 && enter <= exit && enter <= hitInfo.distance)
                 {
-                    hitInfo = new RaycastHit { collider = c, point = origin + d * enter, distance = enter };
+                    hitInfo = new RaycastHit { collider = c, distance = enter };
                 }
             }
             return hitInfo.collider != null;

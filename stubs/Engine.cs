@@ -124,7 +124,7 @@ namespace UnityEngine {
     public class Object {
         internal bool destroyed;
 
-        public virtual string name { get; set; }
+        public string name { get; set; }
 
         // False for null or destroyed, as the engine's objects are.
         public static implicit operator bool(Object o)
@@ -281,13 +281,6 @@ namespace UnityEngine {
         public string tag
         {
             get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
-        public override string name
-        {
-            get { return gameObject.name; }
-            set { gameObject.name = value; }
         }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
@@ -340,7 +333,6 @@ namespace UnityEngine {
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         // In local space.
         public void Rotate(Vector3 eulers)

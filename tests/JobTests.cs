@@ -154,6 +154,7 @@ public class JobTests {
         Assert.Equal("100", hud.playerHP.text);
         Assert.Equal(("PlayerID2", "100/100"), (hud.targetName.text, hud.targetCurrentMaxHP.text));
         Assert.True(line.enabled);
+        Near(0, Vector3.Distance(world.remote.visualMarker.transform.position, line.GetPosition(1)));
         world.Run("1 MouseX=-90");
         Assert.Equal(("Giant", "200/200"), (hud.targetName.text, hud.targetCurrentMaxHP.text));
         // Nothing in sight, then the wolf, whose panel is hidden at 25.
