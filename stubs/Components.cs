@@ -2,7 +2,6 @@
 // Nothing is drawn; only what the scripts, the start and the tests call.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine {
 
@@ -97,7 +96,6 @@ namespace UnityEngine {
 
     // The stand-in's shape: a box of `size` around its transform's position plus `center`.
     public class Collider : Component {
-        public bool enabled = true;
         public Vector3 center;
         public Vector3 size = Vector3.one;
     }
@@ -146,13 +144,13 @@ namespace UnityEngine {
     }
 
     public static class Physics {
-        // The nearest enabled collider on an active object that the ray enters within
+        // The nearest collider on an active object that the ray enters within
         // maxDistance; never one that holds the origin.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit { distance = maxDistance };
             Vector3 d = direction.normalized;
-            foreach (Collider c in Object.FindObjectsOfType<Collider>().Where(c => c.enabled))
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
                 Vector3 low = c.transform.position + c.center - c.size / 2, high = low + c.size;
                 float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
