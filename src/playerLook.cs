@@ -38,19 +38,19 @@ public class playerLook : MonoBehaviour {
 
         xAxisClamp += mouseY;
 
-        // While the pitch is at a limit, that frame's vertical turn is dropped.
+        // Past a limit, that frame's vertical turn goes only as far as the limit.
         if(xAxisClamp > maxXAxisAngle)
         {
 
+            mouseY -= xAxisClamp - maxXAxisAngle;
             xAxisClamp = maxXAxisAngle;
-            mouseY = 0;
 
         }
         else if(xAxisClamp < minXAxisAngle)
         {
 
+            mouseY -= xAxisClamp - minXAxisAngle;
             xAxisClamp = minXAxisAngle;
-            mouseY = 0;
         }
 
         

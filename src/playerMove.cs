@@ -90,7 +90,7 @@ public class playerMove : MonoBehaviour {
             charController.Move(Vector3.up * jumpForce * jumpMultiplier * Time.deltaTime);
             timeInAir += Time.deltaTime;
             yield return null;
-        } while (!charController.isGrounded && charController.collisionFlags != CollisionFlags.Above);
+        } while (!charController.isGrounded && (charController.collisionFlags & CollisionFlags.Above) == 0);
 
         charController.slopeLimit = 45f;
         isJumping = false;

@@ -77,6 +77,11 @@ public class JobTests {
         Near(30, Degrees(System.Math.Atan2(body.forward.x, body.forward.z)));
         Near(0, body.forward.y);
         Near(60, Degrees(System.Math.Asin(eye.forward.y)), 0.01f);
+        // A turn past the limit goes as far as the limit, so the pitch stays where it is tracked.
+        world.Run("2 MouseY=-70");
+        Near(-60, Degrees(System.Math.Asin(eye.forward.y)), 0.01f);
+        world.Run("1 MouseY=60");
+        Near(0, Degrees(System.Math.Asin(eye.forward.y)), 0.01f);
     }
 
     [Fact]
