@@ -196,9 +196,9 @@ public class PlayerManager : NetworkBehaviour {
     {
         // This runs on the server. It always uses barrel 0 and the first effect and projectile
         // prefabs.
-        GameObject gunFire = (GameObject)Instantiate(gunFireEffects[0], gunBarrelsTransform[0].transform.position, gunBarrelsTransform[0].transform.rotation);
+        GameObject gunFire = Instantiate(gunFireEffects[0], gunBarrelsTransform[0].transform.position, gunBarrelsTransform[0].transform.rotation);
         NetworkServer.Spawn(gunFire);
-        GameObject fireBullet = (GameObject)Instantiate(projectilesPrefabs[0], gunFire.transform.position, gunFire.transform.rotation);
+        GameObject fireBullet = Instantiate(projectilesPrefabs[0], gunFire.transform.position, gunFire.transform.rotation);
         // The shooter's ID is set on the server copy before spawning.
         fireBullet.GetComponent<baseProjectileBehavior>().shootByPlayerID = playerID;
         NetworkServer.Spawn(fireBullet);

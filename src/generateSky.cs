@@ -71,7 +71,7 @@ public class generateSky : MonoBehaviour
         vertex.Clear();
         // The list is re-read from the mesh so x and z stay as the mesh holds them. Only y is
         // rewritten.
-        vertex = filter.mesh.vertices.OfType<Vector3>().ToList();
+        vertex = filter.mesh.vertices.ToList();
         int tmp = 0;
         for (int i = 0; i < gridSize; i++)
         {
@@ -148,8 +148,7 @@ public class generateSky : MonoBehaviour
 
     void Generate()
     {
-        vertex = new List<Vector3>();
-        vertex = filter.mesh.vertices.OfType<Vector3>().ToList();
+        vertex = filter.mesh.vertices.ToList();
         int tmp = 0;
         for (int i = 0; i < gridSize; i++)
         {
