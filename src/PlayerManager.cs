@@ -123,12 +123,12 @@ public class PlayerManager : NetworkBehaviour {
         
         //ir buscar a componente MeshRenderer do objeto playerBody e vai guarda-lo na localvariable playerBody
 
-        foreach(MeshRenderer pc in GetComponentsInChildren<MeshRenderer>())
+        foreach(MeshRenderer meshRenderer in GetComponentsInChildren<MeshRenderer>())
         {
           
-            if (pc.gameObject.name == "playerBody")
+            if (meshRenderer.gameObject.name == "playerBody")
             {
-                playerBody = pc;
+                playerBody = meshRenderer;
                 break;
             }
         }

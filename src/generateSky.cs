@@ -72,13 +72,13 @@ public class generateSky : MonoBehaviour
         // The list is re-read from the mesh so x and z stay as the mesh holds them. Only y is
         // rewritten.
         vertex = filter.mesh.vertices.ToList();
-        int tmp = 0;
+        int vertexIndex = 0;
         for (int i = 0; i < gridSize; i++)
         {
             for (int j = 0; j < gridSize; j++)
             {
-                vertex[tmp] = new Vector3(vertex[tmp].x, Mathf.Lerp(lastMap[i,j], highMap[i, j],timerToGenerate/secToGenerate), vertex[tmp].z);
-                tmp++;
+                vertex[vertexIndex] = new Vector3(vertex[vertexIndex].x, Mathf.Lerp(lastMap[i,j], highMap[i, j],timerToGenerate/secToGenerate), vertex[vertexIndex].z);
+                vertexIndex++;
             }
         }
 
@@ -149,13 +149,13 @@ public class generateSky : MonoBehaviour
     void Generate()
     {
         vertex = filter.mesh.vertices.ToList();
-        int tmp = 0;
+        int vertexIndex = 0;
         for (int i = 0; i < gridSize; i++)
         {
             for (int j = 0; j < gridSize; j++)
             {
-                vertex[tmp] = new Vector3(vertex[tmp].x, highMap[i, j], vertex[tmp].z);
-                tmp++;
+                vertex[vertexIndex] = new Vector3(vertex[vertexIndex].x, highMap[i, j], vertex[vertexIndex].z);
+                vertexIndex++;
             }
         }
 
